@@ -122,11 +122,7 @@ namespace Uniject
 			Keyboard.PrepareForKeyboardInput(keyboardType, startingText);
 		}
 
-		/// <summary>
-		/// This compares the concrete controller type with an interface type, which never match, so
-		/// the property is always false.
-		/// </summary>
-		public bool IsOnScreenKeyboard { get { return GetType() == typeof(IOnScreenKeyboard); } }
+		public bool IsOnScreenKeyboard { get { return Keyboard is IOnScreenKeyboard; } }
 
 		#endregion
 

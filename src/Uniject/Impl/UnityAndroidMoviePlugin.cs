@@ -4,7 +4,6 @@ using Imagine.Common.Unity;
 using Imagine.Interface.Framework;
 using Imagine.Interface.Primitives;
 using UnityEngine;
-using Texture2D = Imagine.Interface.Primitives.Texture2D;
 
 namespace Uniject.Impl
 {

@@ -7,7 +7,7 @@ namespace Uniject.Impl
     /// Wraps the Renderer component on a game object; every member looks the component up again on
     /// each access, so nothing is cached but the material wrapper.
     /// </summary>
-    public class UnityRenderer : ComponentBase, IRenderer
+    public class UnityRenderer : ComponentBase, IRenderer, IMeshRenderer
     {
         private readonly GameObject _gameObject;
         private IMaterial _material;

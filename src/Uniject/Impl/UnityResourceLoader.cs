@@ -21,9 +21,8 @@ namespace Uniject.Impl
         public IAudioClip LoadClip(string path)
         {
             var audioClip = new UnityAudioClip((AudioClip)Resources.Load(path), true);
-            // This check never fires because the wrapper was just constructed; a missing clip
-            // surfaces inside UnityAudioClip instead.
-            if(audioClip == null)
+            // A missing clip throws here rather than surfacing later inside UnityAudioClip.
+            if(audioClip.InternalUnityObject == null)
                 throw new NullReferenceException();
             
             return audioClip;

@@ -1,9 +1,9 @@
 using System;
 using System.IO;
-using SharpCompress.Archive.Tar;
+using SharpCompress.Archives.Tar;
 using Imagine.Common.Tasks;
 using Imagine.Interface.Primitives;
-using SharpCompress.Archive;
+using SharpCompress.Archives;
 
 namespace Uniject.Impl
 {

@@ -1,0 +1,15 @@
+namespace Imagine.Interface.Enum
+{
+    public enum CachingMode
+    {
+        None,
+        SimpleServerCaching
+    }
+
+    public enum NetworkReachability
+    {
+        NotReachable,
+        ReachableViaCarrierDataNetwork,
+        ReachableViaLocalAreaNetwork
+    }
+}
