@@ -26,11 +26,6 @@ namespace Uniject.Impl
                 _gameObject.AddComponent<ComponentRelay>().Owner = this;
         }
 
-        public GameObject InternalUnityObject
-        {
-            get { return _gameObject; }
-        }
-
         public override string Name
         {
             get { return _gameObject.name; }
