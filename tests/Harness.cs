@@ -34,7 +34,7 @@ namespace Uniject.Tests
             container.Install(new ClassesToSelfModule());
             container.Install(new UnityModule());
             container.Bind<ILogger>().ToInstance(Logger);
-            container.Bind<IPreferences>().ToInstance(new Preferences(Preferences));
+            container.Bind<IPreferences>().ToInstance(new StoredPreferences(Preferences));
             container.Bind<ILayerMask>().ToInstance(new Layers());
             return container;
         }
@@ -55,11 +55,11 @@ namespace Uniject.Tests
         }
     }
 
-    public class Preferences : IPreferences
+    public class StoredPreferences : IPreferences
     {
         private readonly Dictionary<string, string> _values;
 
-        public Preferences(Dictionary<string, string> values)
+        public StoredPreferences(Dictionary<string, string> values)
         {
             _values = values;
         }

@@ -10,7 +10,8 @@ namespace Imagine.Common.Tasks
     }
 
     /// <summary>
-    /// Completes once; continuations added before then run when it completes, later ones at once.
+    /// Completes once; continuations added before then run when it completes, later ones at once,
+    /// always on the thread that completes it, whatever the options.
     /// </summary>
     public class Task
     {
