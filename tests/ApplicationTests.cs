@@ -81,8 +81,11 @@ namespace Uniject.Tests
 
             App.OpenUrl("https://help.example");
             App.QuitApplication();
+            App.ExternalCall("track", "level", 3);
+            App.ExternalEval("alert(1)");
             Assert.Equal("https://help.example", Application.openedURL);
             Assert.True(Application.quitRequested);
+            Assert.Equal(new[] { "track(level, 3)", "alert(1)" }, Application.pageRequests);
         }
 
         [Fact]

@@ -36,15 +36,8 @@ namespace Uniject
     /// <summary>
     /// A wrapper of an engine texture.
     /// </summary>
-    public interface IUnityTextureWrapper : IDisposable
+    public interface IUnityTextureWrapper
     {
-        TextureWrapMode WrapMode { get; set; }
-        FilterMode FilterMode { get; set; }
-        int ReferenceCount { get; set; }
-        int Width { get; set; }
-        int Height { get; set; }
-        int GetNativeTextureId();
-        void CleanUpTextureIfPossible();
         Texture InternalUnityObject { get; }
     }
 }

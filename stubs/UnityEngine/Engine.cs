@@ -29,6 +29,12 @@ namespace UnityEngine
         /// </summary>
         public static bool quitRequested;
 
+        /// <summary>
+        /// Host part: what the page that hosts the game was asked, in order: a call as
+        /// "function(arg, ...)", a script as it is.
+        /// </summary>
+        public static readonly List<string> pageRequests = new List<string>();
+
         public static void LoadLevel(string name)
         {
             loadedLevelName = name;
@@ -42,6 +48,16 @@ namespace UnityEngine
         public static void Quit()
         {
             quitRequested = true;
+        }
+
+        public static void ExternalCall(string functionName, params object[] args)
+        {
+            pageRequests.Add(functionName + "(" + string.Join(", ", args) + ")");
+        }
+
+        public static void ExternalEval(string script)
+        {
+            pageRequests.Add(script);
         }
     }
 

@@ -1,6 +1,7 @@
 // Stand-in only, no engine type: the host part of the engine stand-in, with which tests and the
 // example start from a clean world and run frames, as the engine's player loop would.
 using System;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -18,7 +19,7 @@ namespace UnityEngine
             }
             foreach (var type in new[] { typeof(Application), typeof(Screen), typeof(SystemInfo), typeof(Input), typeof(Network), typeof(TouchScreenKeyboard) })
             {
-                foreach (var field in type.GetFields(BindingFlags.Public | BindingFlags.Static))
+                foreach (var field in type.GetFields(BindingFlags.Public | BindingFlags.Static).Where(staticField => !staticField.IsInitOnly))
                 {
                     field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
                 }
@@ -27,6 +28,7 @@ namespace UnityEngine
             Time.timeScale = 1f;
             Microphone.devices = new string[0];
             Resources.table.Clear();
+            Application.pageRequests.Clear();
             AndroidJavaObject.calls.Clear();
             AndroidJavaObject.answers.Clear();
         }

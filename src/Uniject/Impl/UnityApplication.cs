@@ -278,10 +278,12 @@ namespace Uniject.Impl
 
         public void ExternalCall(string function, params object[] data)
         {
+            Application.ExternalCall(function, data);
         }
 
         public void ExternalEval(string script)
         {
+            Application.ExternalEval(script);
         }
 
         public string DataPath

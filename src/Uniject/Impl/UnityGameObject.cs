@@ -13,14 +13,12 @@ namespace Uniject.Impl
     {
         private readonly GameObject _gameObject;
         private readonly UnityComponentProvider _componentProvider;
-        private readonly bool _guiEnabled;
         private readonly Dictionary<Type, object> _components = new Dictionary<Type, object>();
 
         public UnityGameObject(GameObject gameObject, UnityComponentProvider componentProvider, bool guiEnabled)
         {
             _gameObject = gameObject;
             _componentProvider = componentProvider;
-            _guiEnabled = guiEnabled;
 
             if (_gameObject != null)
                 _gameObject.AddComponent<ComponentRelay>().Owner = this;
