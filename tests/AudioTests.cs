@@ -64,6 +64,31 @@ namespace Uniject.Tests
         }
 
         [Fact]
+        public void LoopingSetsTheClipAndPlayStopOrLoopDropsAPause()
+        {
+            var source = Container.Resolve<ISoundChannelFactory>().Create("Voice").AudioSource;
+            var looped = new UnityAudioClip(AudioClip.Create("long", 8820, 1, 4410, false));
+
+            source.LoopSound(looped);
+            source.Time = 1.5f;
+            Assert.Same(looped, source.Clip);
+            Assert.Equal(1.5f, source.Time);
+
+            source.Pause();
+            source.Play();
+            Assert.False(source.IsPaused);
+            source.Time = 1f;
+            source.Pause();
+            source.Stop();
+            source.Resume();
+            Assert.Equal(0f, source.Time);
+            source.Time = 1f;
+            source.Pause();
+            source.LoopSound(looped);
+            Assert.False(source.IsPaused);
+        }
+
+        [Fact]
         public void CuePointsReachTheirListeners()
         {
             var source = Container.Resolve<ISoundChannelFactory>().Create("Voice").AudioSource;

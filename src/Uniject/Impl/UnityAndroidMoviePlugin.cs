@@ -215,7 +215,7 @@ namespace Uniject.Impl
         {
             // Resume only what this handler itself paused, so a movie paused by the caller stays
             // paused after the app returns.
-            if (pause && IsPlaying)
+            if (pause && _moviePluginState == MoviePluginState.Playing)
             {
                 Pause();
                 _requiresResume = true;

@@ -73,7 +73,8 @@ namespace Uniject.Impl
         public void LoopSound(IAudioClip clip)
         {
             _source.loop = true;
-            _source.clip = ((UnityAudioClip)clip).InternalUnityObject;
+            Clip = clip;
+            _pauseTime = 0;
             _source.Play();
         }
 
@@ -91,8 +92,9 @@ namespace Uniject.Impl
         {
             if (!overrideStartTime)
             {
-                // A fresh Play starts from 0; Resume keeps the current time.
+                // A fresh Play starts from 0 and drops a pause; Resume keeps the current time.
                 _source.time = 0;
+                _pauseTime = 0;
             }
             _playStarted = true;
             _source.Play();
@@ -115,6 +117,7 @@ namespace Uniject.Impl
             {
                 _source.Stop();
             }
+            _pauseTime = 0;
         }
 
         public void Pause()
