@@ -15,7 +15,7 @@ namespace Uniject
 
 		public Imagine.Interface.Primitives.GameObjectBase Create(bool guiEnabled = false)
 		{
-			return CreateFoRealzz(new GameObject(), guiEnabled);
+			return WrapGameObject(new GameObject(), guiEnabled);
 		}
 
 		public Imagine.Interface.Primitives.GameObjectBase FindOrCreate(string gameObjectName, bool guiEnabled = false)
@@ -29,17 +29,17 @@ namespace Uniject
 				foundObject = new GameObject(gameObjectName);
 			}
 
-			return CreateFoRealzz(foundObject, guiEnabled);
+			return WrapGameObject(foundObject, guiEnabled);
 		}
 
 		public Imagine.Interface.Primitives.GameObjectBase Find(string gameObjectName)
 		{
 			var foundObject = GameObject.Find(gameObjectName);
 			// No fallback here: if no object has that name, null is handed to the wrapper.
-			return CreateFoRealzz(foundObject, false);
+			return WrapGameObject(foundObject, false);
 		}
 
-		private UnityGameObject CreateFoRealzz(GameObject gameObject, bool guiEnabled)
+		private UnityGameObject WrapGameObject(GameObject gameObject, bool guiEnabled)
 		{
 			return new UnityGameObject(gameObject, _container.Resolve<UnityComponentProvider>(), guiEnabled);
 		}
