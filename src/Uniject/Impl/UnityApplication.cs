@@ -6,7 +6,6 @@ using Imagine.Interface.Primitives;
 using UnityEngine;
 using Random = System.Random;
 using Imagine.Common.Extensions;
-using World = UnityEngine.Network;
 using NetworkReachability = Imagine.Interface.Enum.NetworkReachability;
 
 namespace Uniject.Impl
@@ -369,8 +368,7 @@ namespace Uniject.Impl
                 for (int i = 0; i < 2; i++)
                 {
                     int result;
-                    var temp = int.TryParse(versionParts[i], out result);
-                    if (temp)
+                    if (int.TryParse(versionParts[i], out result))
                     {
                         _unityVersionInts[i] = result;
                     } 
@@ -399,7 +397,7 @@ namespace Uniject.Impl
         {
             get
             {
-                return World.player.ipAddress;
+                return Network.player.ipAddress;
             }
         }
 
