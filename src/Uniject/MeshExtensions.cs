@@ -19,16 +19,13 @@ namespace Uniject
 
             int vector3Index = 0;
 
-            float floatWidth = width;
-            float floatHeight = height;
-
             for (float i = 0; i < 2; i++)
             {
                 for (float j = 0; j < 2; j++)
                 {
                     // Vertex order is bottom-left, bottom-right, top-left, top-right; the triangle
                     // indices below rely on it.
-                    vertices[vector3Index] = new Vector3((j * floatWidth), (i * floatHeight) - height, 0);
+                    vertices[vector3Index] = new Vector3((j * width), (i * height) - height, 0);
                     uv[vector3Index++] = new Vector2(j, i);
                 }
             }
@@ -80,7 +77,7 @@ namespace Uniject
 
             // Pixel rect to UV space, e.g. clip (64, 0, 64, 32) on a 256 by 128 texture gives
             // (0.25, 0, 0.25, 0.25).
-            Rect uvClipRect = new Rect(((float)clipRect.x) / width, ((float)clipRect.y) / height, ((float)clipRect.width) / width, ((float)clipRect.height) / height);
+            Rect uvClipRect = new Rect(clipRect.x / width, clipRect.y / height, clipRect.width / width, clipRect.height / height);
 
             uv[0] = new Vector2(uvClipRect.x, uvClipRect.y);
             uv[1] = new Vector2(uvClipRect.xMax, uvClipRect.y);
