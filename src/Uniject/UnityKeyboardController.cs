@@ -30,11 +30,11 @@ namespace Uniject
 		{
 			// Keyboard stays null when the component is not an IOnScreenKeyboard; every method but
 			// Dispose then dereferences it.
-			var markupKeyboard = GameObject.Component<IKeyboard>() as IOnScreenKeyboard;
+			var onScreenKeyboard = GameObject.Component<IKeyboard>() as IOnScreenKeyboard;
 			
-			if (markupKeyboard != null)
+			if (onScreenKeyboard != null)
 			{
-				Keyboard = (IOnScreenKeyboard)GameObject.Component<IKeyboard>();
+				Keyboard = onScreenKeyboard;
 			}
 		}
 
