@@ -28,14 +28,12 @@ namespace Uniject.Impl
 				return default(T);
 			}
 
-			var container = _container.CreateScope();
-			
-			using (container)
+			using (var scope = _container.CreateScope())
 			{
 				// Parent and game object are bound only for constructor parameters with exactly
 				// these names.
-				container.Bind<GameObjectBase>().ToInstance(parent).WhenConstructorArgument("parent");
-				container.Bind<GameObject>().ToInstance(gameObject).WhenConstructorArgument("gameObject");
+				scope.Bind<GameObjectBase>().ToInstance(parent).WhenConstructorArgument("parent");
+				scope.Bind<GameObject>().ToInstance(gameObject).WhenConstructorArgument("gameObject");
 				// Resolves from the outer container, not the scope holding the bindings above.
 				return _container.Resolve<T>();
 			}
