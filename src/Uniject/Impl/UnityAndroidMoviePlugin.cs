@@ -332,7 +332,7 @@ namespace Uniject.Impl
                             _finishedFired = true;
                             // Returning to ReadyToPlay without rewinding leaves the last frame on
                             // screen and lets Play start again.
-                            _moviePluginState = UnityAndroidMoviePlugin.MoviePluginState.ReadyToPlay;
+                            _moviePluginState = MoviePluginState.ReadyToPlay;
                         }
                     }
                     break;
