@@ -11,22 +11,22 @@ public class DetectLeaks : MonoBehaviour
 	void OnGUI()
 	{
 		Object[] objects = Object.FindObjectsOfType(typeof(Object));
-		Dictionary<string, int> dict = new Dictionary<string, int>();
+		Dictionary<string, int> counts = new Dictionary<string, int>();
 		foreach (var o in objects)
 		{
 			string type = o.GetType().ToString();
-			if (dict.ContainsKey(type))
+			if (counts.ContainsKey(type))
 			{
-				dict[type]++;
+				counts[type]++;
 			}
 			else
 			{
-				dict[type] = 1;
+				counts[type] = 1;
 			}
 		}
-		List<KeyValuePair<string, int>> dictionary = new List<KeyValuePair<string,int>>(dict);
+		List<KeyValuePair<string, int>> sortedCounts = new List<KeyValuePair<string,int>>(counts);
 		// Largest counts first.
-		dictionary.Sort(
+		sortedCounts.Sort(
 			delegate(KeyValuePair<string, int> firstPair,
 				KeyValuePair<string, int> nextPair)
 			{
@@ -35,7 +35,7 @@ public class DetectLeaks : MonoBehaviour
 		);
 		// Managed heap bytes, read without forcing a collection.
 		GUILayout.Label(GC.GetTotalMemory(false).ToString());
-		foreach (var keyValue in dictionary)
+		foreach (var keyValue in sortedCounts)
 		{
 			GUILayout.Label(keyValue.Key + ": " + keyValue.Value);
 		}
